@@ -85,6 +85,8 @@ namespace ar.com.jalvofen.ASClassExporter.SwfDataLoader
 
         private void ProcessFile()
         {
+            // dispatchOnExtract already starts the next swf, so this run's files are kept here.
+            string swf = this.tmpSwf, decomp = this.decompiledFile;
             try
             {
                 ArrayList classes = new ArrayList();
@@ -119,7 +121,7 @@ namespace ar.com.jalvofen.ASClassExporter.SwfDataLoader
             }
             finally
             {
-                this.DeleteTempFiles(this.tmpSwf, this.decompiledFile);
+                this.DeleteTempFiles(swf, decomp);
             }
         }
 
