@@ -81,7 +81,7 @@ namespace ar.com.jalvofen.ASClassExporter.Tests
 			list.SelectedIndex = -1;
 			Click(c, "cmdRemove");
 			Raise(c, "OnKeyDown", new KeyEventArgs(Keys.Delete));
-			Assert.Equal(1, list.Items.Count);
+			Assert.Single(list.Items);
 
 			Click(c, "cmdAdd");
 			Assert.Equal(2, list.Items.Count);
