@@ -48,6 +48,22 @@ namespace ar.com.jalvofen.ASClassExporter.Tests
 		}
 
 		[Fact]
+		public void Avm2ExportReadsSwfsThatShareAFileName()
+		{
+			string cp = ExportRun.Folder("a/b/Foo.as", "c/Bar.as");
+			string one = Path.Combine(ExportRun.Folder(), "same.swf"), two = Path.Combine(ExportRun.Folder(), "same.swf");
+			SwfBytes.WriteAs3(one, false, "a.b::Foo");
+			SwfBytes.WriteAs3(two, false, "c::Bar");
+			string output = ExportRun.Folder();
+
+			ExportRun run = new ExportRun(SwfDataLoaderType.AVM_2).Run(ExportRun.List(cp), ExportRun.List(one, two), output);
+
+			Assert.False(run.Said("error loading swf"));
+			Assert.True(File.Exists(Path.Combine(output, "a/b/Foo.as")));
+			Assert.True(File.Exists(Path.Combine(output, "c/Bar.as")));
+		}
+
+		[Fact]
 		public void Avm1ExportCopiesTheClassesOfEverySwf()
 		{
 			string[] cp = ClassPaths();

@@ -68,8 +68,8 @@ namespace ar.com.jalvofen.ASClassExporter.SwfDataLoader
                }
                catch (Exception e)
                {
-                   dispatchOnError(swfFile, "error iniciando decompiler para procesar " + tmpSwf + " :: " + e.ToString());
                    this.DeleteTempFiles( tmpSwf, "" );
+                   dispatchOnError(swfFile, "error iniciando decompiler para procesar " + tmpSwf + " :: " + e.ToString());
                }
             }
             catch (Exception ex)
@@ -85,7 +85,8 @@ namespace ar.com.jalvofen.ASClassExporter.SwfDataLoader
 
         private void ProcessFile()
         {
-            // dispatchOnExtract already starts the next swf, so this run's files are kept here.
+            // Dispatching starts the next swf, whose temp files may have these same names, so this
+            // run's files are kept here and deleted before it hands on.
             string swf = this.tmpSwf, decomp = this.decompiledFile;
             try
             {
@@ -113,15 +114,13 @@ namespace ar.com.jalvofen.ASClassExporter.SwfDataLoader
                     }
                 }
                 reader.Close();
+                this.DeleteTempFiles(swf, decomp);
                 this.dispatchOnExtract( this.swfFile, classes );
             }
             catch (Exception e)
             {
-                this.dispatchOnError(this.swfFile, "error analizando " + this.decompiledFile + " :: " + e.ToString());
-            }
-            finally
-            {
                 this.DeleteTempFiles(swf, decomp);
+                this.dispatchOnError(this.swfFile, "error analizando " + this.decompiledFile + " :: " + e.ToString());
             }
         }
 
