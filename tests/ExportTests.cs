@@ -39,7 +39,7 @@ namespace ar.com.jalvofen.ASClassExporter.Tests
 			string one = Path.Combine(swfs, "one.swf"), two = Path.Combine(swfs, "two.swf");
 			SwfBytes.WriteAs3(one, false, "a.b::C", "interface a.b::IShape", "one_fla::MainTimeline");
 			SwfBytes.WriteAs3(two, true, "c::D", "Top", "a.b::C");
-			string output = ExportRun.Folder();
+			string output = Directory.CreateDirectory(Path.Combine(ExportRun.Folder(), "R&D")).FullName;
 
 			ExportRun run = new ExportRun(SwfDataLoaderType.AVM_2).Run(ExportRun.List(cp), ExportRun.List(one, two), output);
 

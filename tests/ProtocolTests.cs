@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Globalization;
 using System.IO;
 using System.Threading;
 using System.Windows.Forms;
@@ -14,7 +15,7 @@ namespace ar.com.jalvofen.ASClassExporter.Tests
 		public void ACallWithNestedArgumentsComesBackAsItWasSent()
 		{
 			Hashtable inner = new Hashtable();
-			inner["list"] = new ArrayList(new object[] { 42, 1.5, "s", null, true, false });
+			inner["list"] = new ArrayList(new object[] { 42, 1.5, "s", null, true, false, "", 3000000000L });
 			Hashtable outer = new Hashtable();
 			outer["inner"] = inner;
 			outer["name"] = "x";
@@ -28,10 +29,19 @@ namespace ar.com.jalvofen.ASClassExporter.Tests
 			Hashtable back = (Hashtable)call.Args[0];
 			Assert.Equal("x", back["name"]);
 			ArrayList list = (ArrayList)((Hashtable)back["inner"])["list"];
-			Assert.Equal(new ArrayList(new object[] { 42, 1.5, "s", null, true, false }), list);
+			Assert.Equal(new ArrayList(new object[] { 42, 1.5, "s", null, true, false, "", 3000000000.0 }), list);
 			Assert.IsType<int>(list[0]);
 			Assert.IsType<double>(list[1]);
 			Assert.Null(szr.DeserializeReturn("<undefined/>"));
+
+			// the movie writes numbers with a point, whatever the machine's culture
+			CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+			Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+			string wire = szr.SerializeReturn(1.5);
+			object read = szr.DeserializeReturn("<number>1.5</number>");
+			Thread.CurrentThread.CurrentCulture = culture;
+			Assert.Equal("<number>1.5</number>", wire);
+			Assert.Equal(1.5, read);
 		}
 
 		[Fact]

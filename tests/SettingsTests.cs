@@ -17,26 +17,26 @@ namespace ar.com.jalvofen.ASClassExporter.Tests
 		{
 			string file = Path.Combine(Application.StartupPath, "config.xml");
 			ConfigSettings config = new ConfigSettings();
-			config.ClassPathList = ExportRun.List("/src/a", "/src/b");
+			config.ClassPathList = ExportRun.List("/src/R&D a", "/src/b");
 			config.SwfList = ExportRun.List("/swf/one.swf");
 			config.OutputFolder = "/out";
 			Assert.True(config.SaveConfig(file));
 
 			MainForm form = new MainForm();
 			form.Show();
-			Assert.Equal(ExportRun.List("/src/a", "/src/b"), ((FolderListControl)Find(form, "classPathControl")).getItemList());
+			Assert.Equal(ExportRun.List("/src/R&D a", "/src/b"), ((FolderListControl)Find(form, "classPathControl")).getItemList());
 			Assert.Equal(ExportRun.List("/swf/one.swf"), ((FileListControl)Find(form, "swfControl")).getItemList());
 			Assert.Equal("/out", Find(form, "txtOutputFolder").Text);
 
 			((FileListControl)Find(form, "swfControl")).setItemList(ExportRun.List("/swf/two.swf", ""));
-			Find(form, "txtOutputFolder").Text = "/out2";
+			Find(form, "txtOutputFolder").Text = "/out \"2\" <R&D>";
 			form.Close();
 
 			ConfigSettings saved = new ConfigSettings();
 			Assert.True(saved.LoadConfig(file));
-			Assert.Equal(ExportRun.List("/src/a", "/src/b"), saved.ClassPathList);
+			Assert.Equal(ExportRun.List("/src/R&D a", "/src/b"), saved.ClassPathList);
 			Assert.Equal(ExportRun.List("/swf/two.swf"), saved.SwfList);
-			Assert.Equal("/out2", saved.OutputFolder);
+			Assert.Equal("/out \"2\" <R&D>", saved.OutputFolder);
 			File.Delete(file);
 		}
 

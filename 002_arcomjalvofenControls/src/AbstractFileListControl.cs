@@ -194,7 +194,7 @@ namespace ar.com.jalvofen.Controls
 		{
 			// currIdx is the row the browse dialogs write to, so it must track the selection.
 			this.currIdx = this.lbxClassPaths.SelectedIndex;
-			if (this.currIdx > 0) {
+			if (this.currIdx >= 0) {
 				tooltip.SetToolTip(this.lbxClassPaths, this.lbxClassPaths.SelectedItem.ToString());
 			}
 		}

@@ -162,7 +162,7 @@ namespace EIFlash
         void packNumber(System.Xml.XmlNode p, object x)
         {
             XmlNode n = p.AppendChild(xmlDocData.CreateElement("number"));
-            n.AppendChild(xmlDocData.CreateTextNode(x.ToString()));
+            n.AppendChild(xmlDocData.CreateTextNode(System.Convert.ToString(x, System.Globalization.CultureInfo.InvariantCulture)));
         }
 
         void packString(System.Xml.XmlNode p, string x)
@@ -258,18 +258,20 @@ namespace EIFlash
         #region deserializacion
 
         /// <summary>
-        /// Whole numbers come back as int, e.g. "42" gives 42. "1.5" fails the int parse with
-        /// FormatException and comes back as double 1.5. Text that neither parse accepts yields
-        /// NaN.
+        /// Whole numbers in the int range come back as int, e.g. "42" gives 42. "1.5" fails the int
+        /// parse with FormatException, and "3000000000" with OverflowException, and both come back
+        /// as double, read with a point whatever the culture. Text that neither parse accepts
+        /// yields NaN.
         /// </summary>
         object unpackNumber(XmlNode p)
         {
             try {
-                return System.Convert.ToInt32(p.FirstChild.Value);
+                return System.Convert.ToInt32(p.FirstChild.Value, System.Globalization.CultureInfo.InvariantCulture);
             }
             catch (FormatException) {}
+            catch (OverflowException) {}
             try {
-                return System.Convert.ToDouble(p.FirstChild.Value);
+                return System.Convert.ToDouble(p.FirstChild.Value, System.Globalization.CultureInfo.InvariantCulture);
             }
             catch (FormatException) {}
             return double.NaN;
@@ -277,7 +279,7 @@ namespace EIFlash
 
         string unpackString(XmlNode p)
         {
-            return p.FirstChild.Value;
+            return p.InnerText;
         }
 
         bool unpackTrue()

@@ -3,6 +3,7 @@ using System.Xml;
 using System.Collections;
 using System.Text;
 using System.IO;
+using System.Security;
 
 namespace ar.com.jalvofen.ASClassExporter
 {
@@ -61,17 +62,15 @@ namespace ar.com.jalvofen.ASClassExporter
 				this.classPathList.Clear();
 				foreach(XmlNode n in cp_list)
 				{
-					// InnerXml keeps entities escaped, so a path with an ampersand is read as
-					// written in the file.
-					this.classPathList.Add(n.Attributes["path"].InnerXml);
+					this.classPathList.Add(n.Attributes["path"].Value);
 				}
 				this.swfList.Clear();
 				foreach(XmlNode n in swf_list)
 				{
-					this.swfList.Add(n.Attributes["file"].InnerXml);
+					this.swfList.Add(n.Attributes["file"].Value);
 				}
 				// A missing outputFolder node throws here and makes the whole load return false.
-				this.outputFolder = output_folder.Attributes["path"].InnerXml;
+				this.outputFolder = output_folder.Attributes["path"].Value;
 			}
 			catch(Exception e)
 			{
@@ -91,26 +90,25 @@ namespace ar.com.jalvofen.ASClassExporter
 			StringBuilder data = new StringBuilder();
 			string stab = "	";
 			string stLine = "\r\n";
-			// Values are written unescaped, so paths with quotes or ampersands give XML that
-			// LoadConfig cannot read back.
+			// Values are escaped, so paths with quotes or ampersands read back as they were.
 			data.Append(@"<?xml version=""1.0"" encoding=""utf-8"" ?>" + stLine);
 			data.Append("<config>" + stLine);
 
 			data.Append(stab + "<classPaths>" + stLine);
 			for (int i = 0; i < classPathList.Count; i++)
 			{
-				data.Append( stab + stab + "<class path=\"" + ((string)classPathList[i] ) + "\" />" + stLine);
+				data.Append( stab + stab + "<class path=\"" + SecurityElement.Escape((string)classPathList[i] ) + "\" />" + stLine);
 			}
 			data.Append(stab + "</classPaths>" + stLine);
 
 			data.Append(stab + "<swfs>" + stLine);
 			for (int i = 0; i < swfList.Count; i++)
 			{
-				data.Append( stab + stab + "<swf file=\"" + ((string)swfList[i] ) + "\" />" + stLine);
+				data.Append( stab + stab + "<swf file=\"" + SecurityElement.Escape((string)swfList[i] ) + "\" />" + stLine);
 			}
 			data.Append(stab + "</swfs>" + stLine);
 
-			data.Append(stab + "<outputFolder path=\""+outputFolder+"\" />" + stLine);
+			data.Append(stab + "<outputFolder path=\""+SecurityElement.Escape(outputFolder)+"\" />" + stLine);
 			data.Append("</config>" + stLine) ;
 			
 			// Flush and Close run in finally, so a failed write still releases the file.

@@ -219,7 +219,7 @@ namespace ar.com.jalvofen.ASClassExporter
 				{
 					string dest = outputDir + Path.DirectorySeparatorChar + f + ".as" ;
 					string destDir = Path.GetDirectoryName(dest);//create the folder if needed
-					this.dispatchOnError("class found in classpath: " + className + " in " + origFile);
+					this.dispatchOnStatus("class found in classpath: " + className + " in " + origFile);
 					try
 					{
 						if(!Directory.Exists(destDir))

@@ -3,6 +3,7 @@ using System.Text;
 using System.Collections;
 using System.Windows.Forms;
 using System.IO;
+using System.Security;
 
 namespace ar.com.jalvofen.ASClassExporter.Log
 {
@@ -129,9 +130,9 @@ namespace ar.com.jalvofen.ASClassExporter.Log
             for (int i = 0; i < exportedClasses.Count; i++)
             {
                 ExportedClass cls = (ExportedClass)exportedClasses[i];
-                sb.Append(tab + tab + "<class path=\"" + cls.asPath + "\">" + enter);
-                sb.Append(tab + tab + tab + "<sourceFile>" + cls.srcFile + "</sourceFile>" + enter);
-                sb.Append(tab + tab + tab + "<destFile>" + cls.destFile + "</destFile>" + enter);
+                sb.Append(tab + tab + "<class path=\"" + SecurityElement.Escape(cls.asPath) + "\">" + enter);
+                sb.Append(tab + tab + tab + "<sourceFile>" + SecurityElement.Escape(cls.srcFile) + "</sourceFile>" + enter);
+                sb.Append(tab + tab + tab + "<destFile>" + SecurityElement.Escape(cls.destFile) + "</destFile>" + enter);
                 sb.Append(tab + tab + "</class>" + enter);
             }
             sb.Append(tab + "</exportedClasses>" + enter);
@@ -139,10 +140,10 @@ namespace ar.com.jalvofen.ASClassExporter.Log
             for (int j = 0; j < swfDependencies.Count; j++)
             {
                 SwfObjectData swf = (SwfObjectData)swfDependencies[j];
-                sb.Append(tab + tab + "<swf file=\"" + swf.File + "\">" + enter);
+                sb.Append(tab + tab + "<swf file=\"" + SecurityElement.Escape(swf.File) + "\">" + enter);
                 for (int k = 0; k < swf.CompiledClasses.Count; k++)
                 {
-                    sb.Append(tab + tab + tab + "<class path=\"" + swf.CompiledClasses[k] + "\" />" + enter);
+                    sb.Append(tab + tab + tab + "<class path=\"" + SecurityElement.Escape(Convert.ToString(swf.CompiledClasses[k])) + "\" />" + enter);
                 }
                 sb.Append(tab + tab + "</swf>" + enter);
             }
@@ -151,14 +152,14 @@ namespace ar.com.jalvofen.ASClassExporter.Log
             sb.Append(tab + tab + "<swfsExamined>" + enter);
             for (int j = 0; j < swfsExamined.Count; j++)
             {
-                sb.Append(tab + tab + tab + "<swf file=\"" + (string)swfsExamined[j] + "\" />" + enter);
+                sb.Append(tab + tab + tab + "<swf file=\"" + SecurityElement.Escape((string)swfsExamined[j]) + "\" />" + enter);
             }
             sb.Append(tab + tab + "</swfsExamined>" + enter);
 
             sb.Append(tab + tab + "<classPathsExamined>" + enter);
             for (int i = 0; i < classPathsExamined.Count; i++)
             {
-                sb.Append(tab + tab + tab + "<class path=\"" + (string)classPathsExamined[i] + "\" />" + enter);
+                sb.Append(tab + tab + tab + "<class path=\"" + SecurityElement.Escape((string)classPathsExamined[i]) + "\" />" + enter);
             }
             sb.Append(tab + tab + "</classPathsExamined>" + enter);
 
@@ -166,21 +167,21 @@ namespace ar.com.jalvofen.ASClassExporter.Log
             sb.Append(tab + tab + "<errors>" + enter);
             for (int i = 0; i < swfsNotFoundError.Count; i++)
             {
-                sb.Append(tab + tab + tab + "<swfNotFoundError file=\"" + (string) swfsNotFoundError[i] + "\" />" + enter);
+                sb.Append(tab + tab + tab + "<swfNotFoundError file=\"" + SecurityElement.Escape((string) swfsNotFoundError[i]) + "\" />" + enter);
             }
             for (int i = 0; i < classPathNotFoundError.Count; i++)
             {
-                sb.Append(tab + tab + tab + "<classPathNotFoundError path=\"" + (string)classPathNotFoundError[i] + "\" />" + enter);
+                sb.Append(tab + tab + tab + "<classPathNotFoundError path=\"" + SecurityElement.Escape((string)classPathNotFoundError[i]) + "\" />" + enter);
             }
             for (int i = 0; i < classesNotFoundError.Count; i++)
             {
                 ASClassNotFoundError cnfEx = (ASClassNotFoundError) classesNotFoundError[i];
-                sb.Append(tab + tab + tab + "<classNotFound path=\"" + cnfEx.classPath + "\">" + enter);
+                sb.Append(tab + tab + tab + "<classNotFound path=\"" + SecurityElement.Escape(cnfEx.classPath) + "\">" + enter);
 
                 sb.Append(tab + tab + tab + tab + "<dependentSwfs>" + enter);
                 for (int j = 0; j < cnfEx.swfs.Count; j++)
                 {
-                    sb.Append(tab + tab + tab + tab + tab + "<swf file=\"" + (string)cnfEx.swfs[j] + "\" />" + enter);
+                    sb.Append(tab + tab + tab + tab + tab + "<swf file=\"" + SecurityElement.Escape((string)cnfEx.swfs[j]) + "\" />" + enter);
                 }
                 sb.Append(tab + tab + tab + tab + "</dependentSwfs>" + enter);
 
@@ -190,16 +191,16 @@ namespace ar.com.jalvofen.ASClassExporter.Log
             {
                 CopyFileError cfEx = (CopyFileError) copyFileError[i];
                 sb.Append(tab + tab + tab + "<copyFileError>" + enter);
-                sb.Append(tab + tab + tab + tab + "<target>" + cfEx.target + "</target>" + enter);
-                sb.Append(tab + tab + tab + tab + "<exception>" + cfEx.exception + "</exception>" + enter);
+                sb.Append(tab + tab + tab + tab + "<target>" + SecurityElement.Escape(cfEx.target) + "</target>" + enter);
+                sb.Append(tab + tab + tab + tab + "<exception>" + SecurityElement.Escape(cfEx.exception) + "</exception>" + enter);
                 sb.Append(tab + tab + tab + "</copyFileError>" + enter);
             }
             for (int i = 0; i < createDirError.Count; i++)
             {
                 CreateDirError cdEx = (CreateDirError) createDirError[i];
                 sb.Append(tab + tab + tab + "<createDirError>" + enter);
-                sb.Append(tab + tab + tab + tab + "<target>" + cdEx.target + "</target>" + enter);
-                sb.Append(tab + tab + tab + tab + "<exception>" + cdEx.exception + "</exception>" + enter);
+                sb.Append(tab + tab + tab + tab + "<target>" + SecurityElement.Escape(cdEx.target) + "</target>" + enter);
+                sb.Append(tab + tab + tab + tab + "<exception>" + SecurityElement.Escape(cdEx.exception) + "</exception>" + enter);
                 sb.Append(tab + tab + tab + "</createDirError>" + enter);
             }
             sb.Append(tab + tab + "</errors>" + enter);
