@@ -167,12 +167,12 @@ namespace ar.com.jalvofen.Controls
 			this.Controls.Add(this.cmdBrowse);
 			this.Name = "AbstractFileListControl";
 			this.Size = new System.Drawing.Size(552, 224);
-			this.Load += new System.EventHandler(this.PathControl_Load);
+			this.Load += new System.EventHandler(this.AbstractFileListControl_Load);
 			this.ResumeLayout(false);
 		}
 		#endregion
 
-		private void PathControl_Load(object sender, System.EventArgs e)
+		private void AbstractFileListControl_Load(object sender, System.EventArgs e)
 		{
 		
 		}
@@ -264,8 +264,8 @@ namespace ar.com.jalvofen.Controls
 		{
 			if (e.Data.GetDataPresent(DataFormats.FileDrop)) {
 				// Accepted paths are appended at the end in drop order. Rejected ones are skipped.
-				string[] objeto = (string[])e.Data.GetData(DataFormats.FileDrop, true);
-				foreach (string item in objeto) {
+				string[] files = (string[])e.Data.GetData(DataFormats.FileDrop, true);
+				foreach (string item in files) {
 					if (this.ValidateDragDropItem(item)) {
 						this.lbxClassPaths.Items.Add(item);
 					}

@@ -48,12 +48,12 @@ namespace ar.com.jalvofen.Controls
 
 			// FileListControl
 			this.Name = "FileListControl";
-			this.Load += new System.EventHandler(this.ClassPathControl_Load);
+			this.Load += new System.EventHandler(this.FileListControl_Load);
 			this.ResumeLayout(false);
 		}
 		#endregion
 
-		private void ClassPathControl_Load(object sender, System.EventArgs e)
+		private void FileListControl_Load(object sender, System.EventArgs e)
 		{
 		
 		}
