@@ -97,18 +97,16 @@ namespace ar.com.jalvofen.ASClassExporter.SwfDataLoader
                 // The steps below strip the keyword and turn "::" into ".", e.g. "a.b::Foo"
                 // becomes "a.b.Foo".
                 Regex exp = new Regex("(\n|\r|\t| )(class|interface) *([^? ])*");
-                MatchCollection matchCollection = exp.Matches(strDecomp);
-                foreach (Match match in matchCollection)
+                foreach (Match match in exp.Matches(strDecomp))
                 {
-                    GroupCollection groupCollection = match.Groups;
-                    string strClassDef = groupCollection[0].Value;
-                    Regex exp2 = new Regex("(MainTimeline)");
+                    string strClassDef = match.Value;
+                    Regex mainTimelineExp = new Regex("(MainTimeline)");
                     strClassDef = strClassDef.Replace("class ", "");
                     strClassDef = strClassDef.Replace("interface ", "");
                     strClassDef = strClassDef.Trim();
                     strClassDef = strClassDef.Replace("::", ".");
                     // Names containing MainTimeline are left out of the list.
-                    if (!exp2.IsMatch(strClassDef))
+                    if (!mainTimelineExp.IsMatch(strClassDef))
                     {
                         classes.Add(strClassDef);
                     }
