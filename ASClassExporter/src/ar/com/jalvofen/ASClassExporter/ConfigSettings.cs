@@ -88,7 +88,7 @@ namespace ar.com.jalvofen.ASClassExporter
 				return false;
 			}
 			StringBuilder data = new StringBuilder();
-			string stab = "	";
+			string stab = "\t";
 			string stLine = "\r\n";
 			// Values are escaped, so paths with quotes or ampersands read back as they were.
 			data.Append(@"<?xml version=""1.0"" encoding=""utf-8"" ?>" + stLine);

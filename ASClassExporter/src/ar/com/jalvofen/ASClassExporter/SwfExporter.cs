@@ -3,7 +3,6 @@ using System.Windows.Forms;
 using System.IO;
 using System.Collections;
 using System.Diagnostics;
-using System.Security.Cryptography;
 using ar.com.jalvofen.ASClassExporter.Log;
 using ar.com.jalvofen.ASClassExporter.SwfDataLoader;
 using ar.com.jalvofen.ASClassExporter.Events;
